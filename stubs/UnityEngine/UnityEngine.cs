@@ -83,8 +83,8 @@ namespace UnityEngine
             Engine.scene.Add(this);
         }
 
-        //Active and not destroyed, with every parent active
-        internal bool live => !destroyed && active && (transform.parent == null || transform.parent.gameObject.live);
+        //Active, with every parent active
+        internal bool live => active && (transform.parent == null || transform.parent.gameObject.live);
 
         public void SetActive(bool value) => active = value;
         public T AddComponent<T>() where T : Component, new() => (T)Add(new T());

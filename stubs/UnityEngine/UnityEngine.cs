@@ -340,23 +340,21 @@ namespace UnityEngine
             foreach ((Collider2D a, Collider2D b) in now.Except(touching).ToList())
             {
                 Trigger(a, b, "OnTriggerEnter2D");
+                Trigger(b, a, "OnTriggerEnter2D");
             }
             foreach ((Collider2D a, Collider2D b) in touching.Except(now).ToList())
             {
                 Trigger(a, b, "OnTriggerExit2D");
+                Trigger(b, a, "OnTriggerExit2D");
             }
             touching = now;
         }
 
-        static void Trigger(Collider2D a, Collider2D b, string message)
+        static void Trigger(Collider2D to, Collider2D other, string message)
         {
-            foreach (Component c in a.gameObject.components.ToList())
+            foreach (Component c in to.gameObject.components.ToList())
             {
-                Send(c, message, b);
-            }
-            foreach (Component c in b.gameObject.components.ToList())
-            {
-                Send(c, message, a);
+                Send(c, message, other);
             }
         }
     }

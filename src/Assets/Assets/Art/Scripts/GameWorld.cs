@@ -188,12 +188,12 @@ public class GameWorld : MonoBehaviour
                     isHoldingItem = false; 
 
                     //Resets Player's position
-                    player.GetComponent<Transform>().position = new Vector3(0f, 0f, 0f);
+                    player.transform.position = new Vector3(0f, 0f, 0f);
 
                     //Reset visual
                     mainCamera.GetComponent<Camera>().orthographicSize = 5f;
-                    darknessImage.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
-                    blacknessImage.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
+                    darknessImage.color = new Color(1f, 1f, 1f, 0f);
+                    blacknessImage.color = new Color(1f, 1f, 1f, 0f);
 
                     //Resets Player's Health
                     maxPlayerHealth = storedMaxHealth;
@@ -240,7 +240,7 @@ public class GameWorld : MonoBehaviour
         int randomWave = Random.Range(0, pickupSpawnWaves.Length);
 
         //Sets the instantiated wave for reference
-        currentWave = Instantiate(pickupSpawnWaves[randomWave], pickupSpawnWaves[randomWave].GetComponent<Transform>().position, Quaternion.identity);
+        currentWave = Instantiate(pickupSpawnWaves[randomWave], pickupSpawnWaves[randomWave].transform.position, Quaternion.identity);
         isWaveSpawned = true;
 
         //Connects wave with the game world object
@@ -326,8 +326,8 @@ public class GameWorld : MonoBehaviour
 
         //Constant of darkness effect
         currentDarknessTranspo = 1f - (currentPlayerHealth / storedMaxHealth);
-        darknessImage.GetComponent<Image>().color = new Color(1f, 1f, 1f, currentDarknessTranspo); //Visual of player's health
-        blacknessImage.GetComponent<Image>().color = new Color(0f, 0f, 0f, currentDarknessTranspo/1.5f); //Visual of the void
+        darknessImage.color = new Color(1f, 1f, 1f, currentDarknessTranspo); //Visual of player's health
+        blacknessImage.color = new Color(0f, 0f, 0f, currentDarknessTranspo/1.5f); //Visual of the void
 
         //When player dies
         if (currentPlayerHealth <= 0)
@@ -362,7 +362,7 @@ public class GameWorld : MonoBehaviour
             float highestMinutes = Mathf.Floor(highestLife / 60f);
             float highestSeconds = highestLife % 60f;
 
-            lifeTxt.GetComponent<Text>().text = "You Lasted: " +
+            lifeTxt.text = "You Lasted: " +
                 minutes+ ":" +(int)seconds +
                 "\n\nHigh Score: " +
                 highestMinutes + ":" + (int)highestSeconds;

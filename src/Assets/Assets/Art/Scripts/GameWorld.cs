@@ -247,8 +247,7 @@ public class GameWorld : MonoBehaviour
         currentWave.GetComponent<WaveScript>().gameWorld = this.gameObject;
 
         //Gets an array of collectibles in the wave
-        PickUpScript[] pickupScripts = new PickUpScript[currentWave.GetComponent<WaveScript>().GetRemainCollectibles()];
-        pickupScripts = currentWave.GetComponentsInChildren<PickUpScript>();
+        PickUpScript[] pickupScripts = currentWave.GetComponentsInChildren<PickUpScript>();
 
         //For each collectible
         foreach(PickUpScript collectible in pickupScripts)
@@ -262,7 +261,7 @@ public class GameWorld : MonoBehaviour
     private void CountLifeTimer()
     {
         //Adds 1 second per second
-        lifeTimer += 1 * Time.deltaTime;
+        lifeTimer += Time.deltaTime;
     }
 
     //Updates player's health

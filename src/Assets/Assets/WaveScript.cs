@@ -14,9 +14,9 @@ public class WaveScript : MonoBehaviour
         return remainingCollectibles;
     }
 
-    public void SetRemainCollectibles(int inRC)
+    public void SetRemainCollectibles(int inRemainCollectibles)
     {
-        remainingCollectibles = inRC;
+        remainingCollectibles = inRemainCollectibles;
     }
 
     // Start is called before the first frame update

@@ -72,9 +72,9 @@ public class GameWorld : MonoBehaviour
         isPlayerInVoid = inVoid;
     }
 
-    public void SetWaveSpawned(bool inWS)
+    public void SetWaveSpawned(bool inWaveSpawned)
     {
-        isWaveSpawned = inWS;
+        isWaveSpawned = inWaveSpawned;
     }
 
     public bool GetIsHoldingItem()
